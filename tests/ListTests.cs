@@ -89,6 +89,12 @@ public class ListTests
         Engine.Run(1);
         Assert.Equal("space_station.png", main.main_1.icon.mainTexture.name);
         Assert.False(File.Exists(Path.Combine(Levels.Cache, "..", "space_station.png")));
+
+        main.main_1.Setting(-1, item_list.LISTTYPE.MAINLIST, main, 98, "Missing", "missing.png", "com.example.missing");
+        Engine.Run(1);
+        Assert.Same(main.texture_empty, main.main_1.icon.mainTexture);
+        Assert.True(main.main_1.sprite_bar.active);
+        Assert.False(File.Exists(Path.Combine(Levels.Cache, "missing.png")));
     }
 
     [Fact]
