@@ -23,6 +23,7 @@ public class UIDraggablePanel2 : MonoBehaviour
         this.onChange = onChange;
         startY = lastY = transform.position.y;
         head = tail = null;
+        int index = 0;
         foreach (cUIScrollListBase row in GetComponentsInChildren<cUIScrollListBase>(true))
         {
             UIListItem item = new UIListItem();
@@ -37,7 +38,7 @@ public class UIDraggablePanel2 : MonoBehaviour
                 tail.Next = item;
             }
             tail = item;
-            Place(item, tail.Prev == null ? 0 : ((UIListItem)tail.Prev).Index + 1);
+            Place(item, index++);
         }
         Layout();
     }
