@@ -62,7 +62,7 @@ namespace UnityEngine
     {
         public Vector3 position;
         public Vector3 localScale = new Vector3(1, 1, 1);
-        internal Transform parentTransform;
+        Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
 
         public Transform parent

@@ -50,8 +50,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isDone => task.IsCompleted;
-
         internal void Wait() => task.Wait();
 
         /// <summary>Null on success, else the status or the failure.</summary>
