@@ -93,9 +93,9 @@ public class BGSizeScale : MonoBehaviour {
                                 Zsize = 1f;
                             }
 
-							// This x scale always equals w/1440 whatever the screen: w=720 gives
-							// 0.5. y stays 1.
-							bgs[i].transform.localScale = new Vector3((1f / bgWidth) * ((float)Screen.width / (float)1440), 1, Zsize);
+							// Fill: with the root scaled by bgWidth, x comes to the screen width and y
+							// to the screen height, so the aspect may change.
+							bgs[i].transform.localScale = new Vector3((1f / bgWidth) * ((float)Screen.width / w), (1f / bgWidth) * bgHeight, Zsize);
                         }
                     }
                 }

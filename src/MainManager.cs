@@ -496,6 +496,12 @@ public class MainManager : MonoBehaviour
                 LoadingDelete();
             }
         }
+        else
+        {
+            new MobileNativeMessage("Error", www.error);
+            yield return new WaitForSeconds(3);
+            LoadText();
+        }
     }
 
     void OnDialogClose(MNDialogResult result)
@@ -538,6 +544,7 @@ public class MainManager : MonoBehaviour
         {
             AndroidJavaObject item = mPackages.Call<AndroidJavaObject>("get", nIdx);
             installedApp.Add(item.Get<string>("packageName"));
+            item.Dispose();
         }
     }
     #endregion

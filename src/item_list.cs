@@ -87,15 +87,18 @@ public class item_list : MonoBehaviour {
         WWW www = new WWW(path);
         yield return www;
 
-        if (www.error == null && www.texture)
+        // Each read of www.texture makes a new texture, so it is read once.
+        Texture2D texture = www.error == null ? www.texture : null;
+        if (texture)
         {
             //save
             print("save success");
-            Texture2D newTexture = new Texture2D(www.texture.width, www.texture.height,TextureFormat.ARGB32,false);
-            newTexture.SetPixels(0, 0, www.texture.width, www.texture.height, www.texture.GetPixels());
+            Texture2D newTexture = new Texture2D(texture.width, texture.height,TextureFormat.ARGB32,false);
+            newTexture.SetPixels(0, 0, texture.width, texture.height, texture.GetPixels());
             newTexture.Apply();
             
             byte[] bytes = newTexture.EncodeToPNG();
+            Destroy(newTexture);
             Debug.Log(bytes);
             string savePath = LocalImgPath(originPath);
             if (savePath != null)
@@ -103,8 +106,16 @@ public class item_list : MonoBehaviour {
                 System.IO.File.WriteAllBytes(savePath, bytes);
             }
 
-            icon.mainTexture = www.texture;
-            isImgSet = true;
+            // The row may have been given another app while this downloaded.
+            if (originPath == icon_url)
+            {
+                icon.mainTexture = texture;
+                isImgSet = true;
+            }
+            else
+            {
+                Destroy(texture);
+            }
         }
     }
 

@@ -95,6 +95,13 @@ public class ListTests
         Assert.Same(main.texture_empty, main.main_1.icon.mainTexture);
         Assert.True(main.main_1.sprite_bar.active);
         Assert.False(File.Exists(Path.Combine(Levels.Cache, "missing.png")));
+
+        main.main_1.Setting(-1, item_list.LISTTYPE.MAINLIST, main, 97, "Moon Walk", "moon_walk.png", "com.example.moonwalk");
+        Engine.Step();
+        main.main_1.Setting(-1, item_list.LISTTYPE.MAINLIST, main, 96, "Ocean Dive", "ocean_dive.png", "com.example.oceandive");
+        Engine.Run(1);
+        Assert.Equal("vricons/ocean_dive", main.main_1.icon.mainTexture.name);
+        Assert.True(File.Exists(Path.Combine(Levels.Cache, "moon_walk.png")));
     }
 
     [Fact]

@@ -47,6 +47,19 @@ public class MainTests
     }
 
     [Fact]
+    public void A_failed_list_request_says_so_and_tries_again()
+    {
+        MainManager.AppVersion = "beta";
+        MainManager main = Levels.MainLevel(1);
+        MainManager.AppVersion = "1.1";
+        Assert.Contains("message Error: 500 Internal Server Error", Engine.Said);
+        Assert.False(main.isDataSetting);
+        Engine.Run(3);
+        Assert.True(main.isDataSetting);
+        Assert.False(main.loadingPanel.activeSelf);
+    }
+
+    [Fact]
     public void Old_version_shows_the_update_popup_whose_button_opens_the_store()
     {
         Levels.MainLevel();

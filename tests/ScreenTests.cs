@@ -50,6 +50,25 @@ public class ScreenTests
     }
 
     [Fact]
+    public void BGSizeScale_fills_the_screen_with_its_backgrounds()
+    {
+        BGSizeScale scale = null;
+        GameObject bg = null;
+        Levels.Load(() =>
+        {
+            scale = new GameObject("root").AddComponent<BGSizeScale>();
+            scale.w = 960;
+            scale.h = 270;
+            scale.isAutoPerfectAndBgs = true;
+            bg = new GameObject("bg");
+            scale.bgs = new[] { bg };
+            new GameObject("camera").AddComponent<Camera>();
+        });
+        Assert.Equal((2f, 2f), (scale.transform.localScale.x, scale.transform.localScale.y));
+        Assert.Equal((1f, 2f), (bg.transform.localScale.x, bg.transform.localScale.y));
+    }
+
+    [Fact]
     public void UIViewport_sets_its_camera_from_its_corners()
     {
         Screen.width = Screen.height = 1000;

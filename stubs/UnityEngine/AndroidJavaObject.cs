@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         // The device-side value: a class or object name, the list of packages, a package name, or an intent.
         readonly object value;
@@ -22,6 +22,11 @@ namespace UnityEngine
         public T Call<T>(string methodName, params object[] args) => Wrap<T>(Invoke(methodName, args));
 
         public T Get<T>(string fieldName) => Wrap<T>(Invoke(fieldName, null));
+
+        // The device keeps no references, so there is nothing to release.
+        public void Dispose()
+        {
+        }
 
         static T Wrap<T>(object result) => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(result) : (T)result;
 

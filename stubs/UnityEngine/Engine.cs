@@ -154,6 +154,7 @@ namespace UnityEngine
             foreach (var r in routines.ToList())
             {
                 if (!r.owner || r.frame == frame || !r.owner.gameObject.activeInHierarchy) continue;
+                if (r.routine.Current is WaitForSeconds wait && Time.time < wait.until) continue;
                 (r.routine.Current as WWW)?.Wait();
                 if (!r.routine.MoveNext()) routines.Remove(r);
             }

@@ -102,6 +102,13 @@ namespace UnityEngine
         public static float deltaTime => 1f / 30;
     }
 
+    public class WaitForSeconds
+    {
+        internal readonly float until;
+
+        public WaitForSeconds(float seconds) => until = Time.time + seconds;
+    }
+
     public enum KeyCode
     {
         None = 0,
