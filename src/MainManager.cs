@@ -349,12 +349,12 @@ public class MainManager : MonoBehaviour
             draggablePanel_New.Init(vrDatas_new.Count, (UIListItem item, int index) =>
             {
                 item_list.CATE cate = item_list.CATE.CATE_NO;
-                item_list f1_vr_list_img = item.Target.GetComponent<item_list>();
+                item_list vrItem = item.Target.GetComponent<item_list>();
                 if (vrDatas_new[index].NewImg.Equals("New") || vrDatas_new[index].NewImg.Equals("big1") || vrDatas_new[index].NewImg.Equals("big2"))
                 {
                     cate = item_list.CATE.CATE_NEW;
                 }
-                f1_vr_list_img.Setting(index, item_list.LISTTYPE.NEWLIST, this, vrDatas_new[index].Number, vrDatas_new[index].Name, vrDatas_new[index].imgUrl, vrDatas_new[index].maketurl, cate);
+                vrItem.Setting(index, item_list.LISTTYPE.NEWLIST, this, vrDatas_new[index].Number, vrDatas_new[index].Name, vrDatas_new[index].imgUrl, vrDatas_new[index].maketurl, cate);
             });
         }
     }
@@ -369,12 +369,12 @@ public class MainManager : MonoBehaviour
             draggablePanel_All.Init(vrDatas.Count, (UIListItem item, int index) =>
             {
                 item_list.CATE cate = item_list.CATE.CATE_NO;
-                item_list f1_vr_list_img = item.Target.GetComponent<item_list>();
+                item_list vrItem = item.Target.GetComponent<item_list>();
                 if (vrDatas[index].NewImg.Equals("New") || vrDatas[index].NewImg.Equals("big1") || vrDatas[index].NewImg.Equals("big2"))
                 {
                     cate = item_list.CATE.CATE_NEW;
                 }
-                f1_vr_list_img.Setting(index, item_list.LISTTYPE.ALLLIST, this, vrDatas[index].Number, vrDatas[index].Name, vrDatas[index].imgUrl, vrDatas[index].maketurl, cate);
+                vrItem.Setting(index, item_list.LISTTYPE.ALLLIST, this, vrDatas[index].Number, vrDatas[index].Name, vrDatas[index].imgUrl, vrDatas[index].maketurl, cate);
             });
         }
     }
