@@ -54,18 +54,18 @@ public class MainManager : MonoBehaviour
         public int Number;
         public string Name;
         public string imgUrl;
-        public string maketurl;
+        public string marketurl;
         public string NewImg;
         public int hit;
         public int recommender;
 
-        public VRData(int _index, int _Number, string _Name, string _imgUrl, string _maketurl, string _NewImg, string _hit, string _recommender)
+        public VRData(int _index, int _Number, string _Name, string _imgUrl, string _marketurl, string _NewImg, string _hit, string _recommender)
         {
             index = _index;
             Number = _Number;
             Name = _Name;
             imgUrl = _imgUrl;
-            maketurl = _maketurl;
+            marketurl = _marketurl;
             NewImg = _NewImg;
             hit = int.Parse(_hit);
             recommender = int.Parse(_recommender);
@@ -269,12 +269,12 @@ public class MainManager : MonoBehaviour
         {
             if (vrDatas[i].NewImg.Equals("big1"))
             {
-                main_Big1.Setting(-1, item_list.LISTTYPE.MAINLIST, this, vrDatas[i].Number, vrDatas[i].Name, vrDatas[i].imgUrl, vrDatas[i].maketurl, item_list.CATE.CATE_NEW, item_list.DES.DES_EDITOR);
+                main_Big1.Setting(-1, item_list.LISTTYPE.MAINLIST, this, vrDatas[i].Number, vrDatas[i].Name, vrDatas[i].imgUrl, vrDatas[i].marketurl, item_list.CATE.CATE_NEW, item_list.DES.DES_EDITOR);
                 print(vrDatas[i].Name);
             }
             if (vrDatas[i].NewImg.Equals("big2"))
             {
-                main_Big2.Setting(-1, item_list.LISTTYPE.MAINLIST, this, vrDatas[i].Number, vrDatas[i].Name, vrDatas[i].imgUrl, vrDatas[i].maketurl, item_list.CATE.CATE_BEST, item_list.DES.DES_POPULAR);
+                main_Big2.Setting(-1, item_list.LISTTYPE.MAINLIST, this, vrDatas[i].Number, vrDatas[i].Name, vrDatas[i].imgUrl, vrDatas[i].marketurl, item_list.CATE.CATE_BEST, item_list.DES.DES_POPULAR);
             }
         }
         vrDatas.Sort(new Sort_VRData_recommender());
@@ -296,22 +296,22 @@ public class MainManager : MonoBehaviour
             }
             if (j == 0)
             {
-                main_1.Setting(-1, item_list.LISTTYPE.MAINLIST, this, vrDatas[i].Number, vrDatas[i].Name, vrDatas[i].imgUrl, vrDatas[i].maketurl, cate);
+                main_1.Setting(-1, item_list.LISTTYPE.MAINLIST, this, vrDatas[i].Number, vrDatas[i].Name, vrDatas[i].imgUrl, vrDatas[i].marketurl, cate);
                 j = 1;
             }
             else if (j == 1)
             {
-                main_2.Setting(-1, item_list.LISTTYPE.MAINLIST, this, vrDatas[i].Number, vrDatas[i].Name, vrDatas[i].imgUrl, vrDatas[i].maketurl, cate);
+                main_2.Setting(-1, item_list.LISTTYPE.MAINLIST, this, vrDatas[i].Number, vrDatas[i].Name, vrDatas[i].imgUrl, vrDatas[i].marketurl, cate);
                 j = 2;
             }
             else if (j == 2)
             {
-                main_3.Setting(-1, item_list.LISTTYPE.MAINLIST, this, vrDatas[i].Number, vrDatas[i].Name, vrDatas[i].imgUrl, vrDatas[i].maketurl, cate);
+                main_3.Setting(-1, item_list.LISTTYPE.MAINLIST, this, vrDatas[i].Number, vrDatas[i].Name, vrDatas[i].imgUrl, vrDatas[i].marketurl, cate);
                 j = 3;
             }
             else if (j == 3)
             {
-                main_4.Setting(-1, item_list.LISTTYPE.MAINLIST, this, vrDatas[i].Number, vrDatas[i].Name, vrDatas[i].imgUrl, vrDatas[i].maketurl, cate);
+                main_4.Setting(-1, item_list.LISTTYPE.MAINLIST, this, vrDatas[i].Number, vrDatas[i].Name, vrDatas[i].imgUrl, vrDatas[i].marketurl, cate);
                 j = 4;
             }
             if (j == 4)
@@ -354,7 +354,7 @@ public class MainManager : MonoBehaviour
                 {
                     cate = item_list.CATE.CATE_NEW;
                 }
-                vrItem.Setting(index, item_list.LISTTYPE.NEWLIST, this, vrDatas_new[index].Number, vrDatas_new[index].Name, vrDatas_new[index].imgUrl, vrDatas_new[index].maketurl, cate);
+                vrItem.Setting(index, item_list.LISTTYPE.NEWLIST, this, vrDatas_new[index].Number, vrDatas_new[index].Name, vrDatas_new[index].imgUrl, vrDatas_new[index].marketurl, cate);
             });
         }
     }
@@ -374,7 +374,7 @@ public class MainManager : MonoBehaviour
                 {
                     cate = item_list.CATE.CATE_NEW;
                 }
-                vrItem.Setting(index, item_list.LISTTYPE.ALLLIST, this, vrDatas[index].Number, vrDatas[index].Name, vrDatas[index].imgUrl, vrDatas[index].maketurl, cate);
+                vrItem.Setting(index, item_list.LISTTYPE.ALLLIST, this, vrDatas[index].Number, vrDatas[index].Name, vrDatas[index].imgUrl, vrDatas[index].marketurl, cate);
             });
         }
     }
