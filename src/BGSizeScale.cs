@@ -95,7 +95,7 @@ public class BGSizeScale : MonoBehaviour {
 
 							// Fill: with the root scaled by bgWidth, x comes to the screen width and y
 							// to the screen height, so the aspect may change.
-							bgs[i].transform.localScale = new Vector3((1f / bgWidth) * ((float)Screen.width / w), (1f / bgWidth) * bgHeight, Zsize);
+							bgs[i].transform.localScale = new Vector3((1f / bgWidth) * bgWidth, (1f / bgWidth) * bgHeight, Zsize);
                         }
                     }
                 }

@@ -28,8 +28,8 @@ public class logo : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        bgWidth = (float)Screen.width / (float)1920;
-        bgHeight = (float)Screen.height / (float)1080;
+        bgWidth = (float)Screen.width / 1920;
+        bgHeight = (float)Screen.height / 1080;
 
         uis.transform.localScale = new Vector3(bgWidth, bgWidth, bgWidth);
 
